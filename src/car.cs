@@ -94,7 +94,7 @@ public class car : MonoBehaviour
     if (objectCrash.transform.tag == "Coin")
     {
       // Every touch of a coin adds one to the stored total.
-      PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 1);
+      PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + 1);
     }
   }
 }

@@ -53,10 +53,10 @@ public class player : MonoBehaviour {
             PlayerPrefs.SetInt("CarRecord" + PlayerPrefs.GetInt("Car"), (int) points);
         }
 
-        gBushes = PlayerPrefs.GetInt("graphics bushes");
-        gTrees = PlayerPrefs.GetInt("graphics trees");
-        gCornfields = PlayerPrefs.GetInt("graphics cornfields");
-        gExplosions = PlayerPrefs.GetInt("graphics explosions");
+        gBushes = PlayerPrefs.GetInt("graphic bushes");
+        gTrees = PlayerPrefs.GetInt("graphic trees");
+        gCornfields = PlayerPrefs.GetInt("graphic cornfields");
+        gExplosions = PlayerPrefs.GetInt("graphic explosions");
 
         points = Mathf.Round(transform.position.z);
 
@@ -156,7 +156,7 @@ public class player : MonoBehaviour {
             }
 
             rigidbody.AddExplosionForce(Random.Range(17, 21) * 100000, new Vector3(transform.position.x, transform.position.y - 3, transform.position.z + 1), 15, 10);
-            objectCrash.rigidbody.AddExplosionForce(Random.Range(17, 21) * 100000, new Vector3(transform.position.x, transform.position.y - 3, transform.position.z - 1), 15, 10);
+            objectCrash.rigidbody?.AddExplosionForce(Random.Range(17, 21) * 100000, new Vector3(transform.position.x, transform.position.y - 3, transform.position.z - 1), 15, 10);
             if (PlayerPrefs.GetInt("isOnline") == 1)
             {
                 status = 3;
