@@ -74,6 +74,7 @@ namespace UnityEngine
         Send(b, "OnGUI");
       Input.key = null;
       Input.tap = false;
+      // Destroyed objects leave the scene as a prefab does, children and all.
       foreach (GameObject g in objects.Where(g => g.destroyed).ToList())
       {
         g.transform.parent = null;
