@@ -133,6 +133,7 @@ public static class Program
     trafficSpawner.coinPrefab = coin;
     spawner.AddComponent<spawnerGround>().groundPrefab = Prefab("Ground", 300);
     spawner.AddComponent<spawnerCornfield>().cornPrefab = cornfield;
+    GameObject tree = Prefab("Tree", 50);
     foreach (int direction in new[] { -1, 1 })
     {
       GameObject bushes = Spawner("Bushes", 0);
@@ -140,7 +141,7 @@ public static class Program
       spawnerBushes bushSpawner = bushes.AddComponent<spawnerBushes>();
       bushSpawner.direction = direction;
       bushSpawner.bushPrefab = bush;
-      bushSpawner.treePrefab = Prefab("Tree", 50);
+      bushSpawner.treePrefab = tree;
     }
     foreach (int x in new[] { -13, 13 })
       Spawner("Guardrails", x).AddComponent<spawnerGuardrail>().guardrailPrefab = guardrail;
