@@ -308,7 +308,7 @@ public class menu : MonoBehaviour
   public virtual IEnumerator GetScoreUser(int car)
   {
     // Setting this to "Loading Scores" switches OnGUI to the connecting screen until the reply
-    // arrives; on failure it stays there.
+    // arrives; on failure it is cleared so the page's buttons come back.
     userRecord = "Loading Scores";
     WWW record = new WWW("http://scores.example/list_record_user.php?car=" + car + "&userid=" + PlayerPrefs.GetInt("UserID"));
     yield return record;
@@ -318,6 +318,7 @@ public class menu : MonoBehaviour
     }
     else
     {
+      userRecord = String.Empty;
       print("There was an error getting the high score: " + record.error);
     }
   }

@@ -86,7 +86,7 @@ public class player : MonoBehaviour {
             transform.Translate(Vector3.forward * Time.deltaTime * speed);
             if (direction == 1)
             {
-                if (transform.eulerAngles.y != 10)
+                if (transform.eulerAngles.y < 10 || transform.eulerAngles.y > 180)
                 {
                     Vector3 angles = transform.eulerAngles;
                     angles.y = transform.eulerAngles.y + speedRotation * Time.deltaTime;
@@ -96,7 +96,7 @@ public class player : MonoBehaviour {
 
             if (direction == 0)
             {
-                if (transform.eulerAngles.y != 350)
+                if (transform.eulerAngles.y > 350 || transform.eulerAngles.y < 180)
                 {
                     Vector3 angles = transform.eulerAngles;
                     angles.y = transform.eulerAngles.y - speedRotation * Time.deltaTime;
@@ -113,7 +113,8 @@ public class player : MonoBehaviour {
         }
         else if (status == 2)
         {
-            StartCoroutine(Pause());
+            if (Time.timeScale > 0)
+                StartCoroutine(Pause());
         }
         else if (status == 3)
         {
@@ -264,6 +265,7 @@ public class player : MonoBehaviour {
         yield return record;
         if (!string.IsNullOrEmpty(record.error))
         {
+            userRecord = string.Empty;
             print(address);
         }
         else

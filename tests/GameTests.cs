@@ -13,11 +13,13 @@ public class GameTests
     Play.Do("frames 1");
     Vector3 after = Play.Car.transform.position;
     Assert.Equal(10f / 60, Vector3.Distance(before, after), 3);
-    Assert.Equal(320, Play.Car.transform.eulerAngles.y, 1);
+    Assert.InRange(Play.Car.transform.eulerAngles.y, 349, 350);
     Assert.Equal(Mathf.Round(after.z), Play.Player.points);
     Assert.InRange(PlayerPrefs.GetInt("CarRecord0"), Play.Player.points - 1, Play.Player.points);
     Play.Do("key a");
     Assert.Equal(1, Play.Player.direction);
+    Play.Do("frames 40");
+    Assert.InRange(Play.Car.transform.eulerAngles.y, 10, 11);
     Play.Do("tap");
     Assert.Equal(0, Play.Player.direction);
   }

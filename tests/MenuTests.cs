@@ -105,6 +105,8 @@ public class MenuTests
     using var server = new ScoreServer();
     System.Net.Http.HttpClient.DefaultProxy = server.proxy;
     Assert.DoesNotContain("No connection", Play.Do("click Records", "frames 1", "screen"));
+    System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy();
+    Assert.Contains("Button Menu", Play.Do("click Records", "frames 1", "screen"));
   }
 
   [Fact]
