@@ -20,8 +20,7 @@ public class Coin : MonoBehaviour
     counter = (int) (counter + (100 * Time.deltaTime));
     float newAngle = (transform.eulerAngles.y + (60 * Time.deltaTime));
     Vector3 angles = transform.eulerAngles;
-    float angleY = newAngle;
-    angles.y = angleY;
+    angles.y = newAngle;
     transform.eulerAngles = angles;
   }
 }

@@ -22,13 +22,11 @@ public class cameraMovement : MonoBehaviour
     // Dividing by 4 damps the sideways follow, e.g. a car at x = 8 puts the camera at x = 2.
     float newX = GameObject.Find("Car").transform.position.x / 4;
     Vector3 position = transform.position;
-    float value = newX;
-    position.x = value;
+    position.x = newX;
     transform.position = position;
     float newZ = GameObject.Find("Car").transform.position.z - distanceToCar;
     Vector3 positionForZ = transform.position;
-    value = newZ;
-    positionForZ.z = value;
+    positionForZ.z = newZ;
     transform.position = positionForZ;
   }
 }

@@ -21,7 +21,7 @@ public class framesPerSecond : MonoBehaviour
   public virtual void Start()
   {
     // Without a GUIText the script disables itself instead of failing every frame.
-    if (!((bool) guiText))
+    if (!guiText)
     {
       print("FramesPerSecond needs a GUIText component!");
       enabled = false;
@@ -41,7 +41,7 @@ public class framesPerSecond : MonoBehaviour
     frames++;
     if (timeleft <= 0)
     {
-      guiText.text = String.Empty + (accum / frames).ToString("f2");
+      guiText.text = (accum / frames).ToString("f2");
       timeleft = updateInterval;
       accum = 0;
       frames = 0;

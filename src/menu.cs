@@ -66,8 +66,7 @@ public class menu : MonoBehaviour
       // In the garage the displayed car turns at 30 degrees per second.
       float newAngle = (GameObject.Find("Car").transform.eulerAngles.y - (30 * Time.deltaTime));
       Vector3 angles = GameObject.Find("Car").transform.eulerAngles;
-      float angleY = newAngle;
-      angles.y = angleY;
+      angles.y = newAngle;
       GameObject.Find("Car").transform.eulerAngles = angles;
     }
     if (page == 2)
@@ -78,8 +77,7 @@ public class menu : MonoBehaviour
       {
         float newY = (transform.position.y - 0.1f);
         Vector3 position = transform.position;
-        float positionY = newY;
-        position.y = positionY;
+        position.y = newY;
         transform.position = position;
       }
     }
@@ -89,8 +87,7 @@ public class menu : MonoBehaviour
       {
         float newY = (transform.position.y - 0.1f);
         Vector3 position = transform.position;
-        float positionY = newY;
-        position.y = positionY;
+        position.y = newY;
         transform.position = position;
       }
     }
@@ -192,8 +189,7 @@ public class menu : MonoBehaviour
         {
           float newY = (transform.position.y + 0.1f);
           Vector3 position = transform.position;
-          float positionY = newY;
-          position.y = positionY;
+          position.y = newY;
           transform.position = position;
         }
       }
@@ -240,8 +236,7 @@ public class menu : MonoBehaviour
         {
           float newY = (transform.position.y - 0.1f);
           Vector3 position = transform.position;
-          float positionY = newY;
-          position.y = positionY;
+          position.y = newY;
           transform.position = position;
         }
         // Browsing records changes the stored car; carNumber keeps the original choice and is

@@ -23,8 +23,8 @@ public class menu_old : MonoBehaviour {
         Time.timeScale = 1;
         car = PlayerPrefs.GetInt("Car");
         page = 1;
-        screenX = (int)19;
-        screenY = (int)10;
+        screenX = 19;
+        screenY = 10;
     }
 	
 	void Update () {
@@ -39,8 +39,8 @@ public class menu_old : MonoBehaviour {
 
     void OnGUI()
     {
-        scale.x = (float)Screen.width / 1920f;
-        scale.y = (float)Screen.height / 1080f;
+        scale.x = Screen.width / 1920f;
+        scale.y = Screen.height / 1080f;
         scale.z = 1;
         Matrix4x4 svMat = GUI.matrix;
        GUI.matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, scale);

@@ -28,8 +28,6 @@ public class player : MonoBehaviour {
 
     private Vector3 scale;
     void Start() {
-        float widthConst = 19.2f;
-        float heightConst = 10.8f;
         StartCoroutine(checkConnection());
         status = 1;
         score_added = 0;
@@ -38,8 +36,8 @@ public class player : MonoBehaviour {
         newPosition.y = groundHeight;
         transform.position = newPosition;
         Time.timeScale = 1;
-        screenX = (int)widthConst;
-        screenY = (int)heightConst;
+        screenX = 19;
+        screenY = 10;
         AudioListener.pause = false;
     }
     void Update() {
@@ -105,9 +103,8 @@ public class player : MonoBehaviour {
             }
             if (direction == 2)
             {
-                int newRot = 0;
                 Vector3 angles = transform.eulerAngles;
-                angles.y = newRot;
+                angles.y = 0;
                 transform.eulerAngles = angles;
             }
         }
@@ -182,8 +179,8 @@ public class player : MonoBehaviour {
 
     void OnGUI()
     {
-        scale.x = (float)Screen.width / 1920f;
-        scale.y = (float)Screen.height / 1080f;
+        scale.x = Screen.width / 1920f;
+        scale.y = Screen.height / 1080f;
         scale.z = 1;
         Matrix4x4 svMat = GUI.matrix;
         GUI.matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, scale);
