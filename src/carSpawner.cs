@@ -34,15 +34,13 @@ public class carSpawner : MonoBehaviour
         int laneX = UnityEngine.Random.Range(-2, 3) * 5;
         bool blocked = false;
         GameObject[] cars = GameObject.FindGameObjectsWithTag("Car");
-        int index = 0;
-        GameObject[] carList = cars;
-        for (int count = carList.Length; index < count; index++)
+        foreach (GameObject otherCar in cars)
         {
-          if (carList[index].transform.position.x == laneX)
+          if (otherCar.transform.position.x == laneX)
           {
             // A car already in the same lane less than 7 units behind the spawn point blocks a new
             // one, preventing overlapping spawns.
-            if (transform.position.z - carList[index].transform.position.z < 7)
+            if (transform.position.z - otherCar.transform.position.z < 7)
             {
               blocked = true;
             }

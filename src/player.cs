@@ -126,19 +126,13 @@ public class player : MonoBehaviour {
         {
             rigidbody.isKinematic = true;
         }
-        GameObject[] coins = null;
-        coins = GameObject.FindGameObjectsWithTag("Coin");
-        int index = 0;
-        System.Array coinArray = coins;
-        for (index = 0; index < coinArray.Length; index++)
+        GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
+        foreach (GameObject coin in coins)
         {
-            GameObject coin = (GameObject)coinArray.GetValue(index);
+            if (Vector3.Distance(transform.position, coin.transform.position) < 3)
             {
-                if (Vector3.Distance(transform.position, coin.transform.position) < 3)
-                {
-                    Destroy(coin);
-                    PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + 1);
-                }
+                Destroy(coin);
+                PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + 1);
             }
         }
     }
