@@ -4,25 +4,25 @@ using UnityEngine;
 [Serializable]
 public class forest : MonoBehaviour
 {
-  public int s;
+  public int dense;
 
   public virtual void Start()
   {
-    s = UnityEngine.Random.Range(0, 2);
-    s = 0;
+    dense = UnityEngine.Random.Range(0, 2);
+    dense = 0;
   }
   
   public virtual void Update()
   {
     if (UnityEngine.Random.Range(1, 3000) < 2)
     {
-      if (s == 0)
+      if (dense == 0)
       {
-        s = 0;
+        dense = 0;
       }
       else
       {
-        s = 0;
+        dense = 0;
       }
     }
   }
